@@ -31,10 +31,11 @@ public class PwdExtService : IPwdExtService
     // The logins whose site is the URL's host.
     public Dictionary<string, string> GetLogins(string url)
     {
+        var site = new Uri(url).Host;
         var logins = new Dictionary<string, string>();
         for (var i = 0; i + 2 < _logins.Length; i += 3)
         {
-            if (_logins[i] == new Uri(url).Host)
+            if (_logins[i] == site)
             {
                 logins[_logins[i + 1]] = _logins[i + 2];
             }
