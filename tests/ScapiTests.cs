@@ -9,7 +9,7 @@ public class ScapiTests
 {
 	public ScapiTests()
 	{
-		Module1.AvRegistered = Module1.AsRegistered = Module1.ServiceRunning = true;
+		NativeMethods.AvRegistered = NativeMethods.AsRegistered = NativeMethods.ServiceRunning = true;
 	}
 
 	[Fact]
@@ -23,13 +23,13 @@ public class ScapiTests
 	public void SetStateReportsAvAndAs()
 	{
 		Wsc.SetState(ProductState.Snoozed, true);
-		Assert.Equal(SCAPI_PRODUCT_STATE.Snoozed, Module1.AvState);
-		Assert.Equal(SCAPI_PRODUCT_STATE.Snoozed, Module1.AsState);
-		Assert.True(Module1.AvUpToDate && Module1.AsUpToDate);
+		Assert.Equal(SCAPI_PRODUCT_STATE.Snoozed, NativeMethods.AvState);
+		Assert.Equal(SCAPI_PRODUCT_STATE.Snoozed, NativeMethods.AsState);
+		Assert.True(NativeMethods.AvUpToDate && NativeMethods.AsUpToDate);
 
 		Wsc.SetState(ProductState.Expired, false);
-		Assert.Equal(SCAPI_PRODUCT_STATE.Off, Module1.AvState);
-		Assert.Equal(SCAPI_PRODUCT_STATE.Off, Module1.AsState);
+		Assert.Equal(SCAPI_PRODUCT_STATE.Off, NativeMethods.AvState);
+		Assert.Equal(SCAPI_PRODUCT_STATE.Off, NativeMethods.AsState);
 	}
 
 	[Fact]
@@ -46,11 +46,11 @@ public class ScapiTests
 		AMSWSC amswsc = new AMSWSC();
 		amswsc.UpdateStatus(ProductState.Expired, true);
 		amswsc.UpdateSubStatus(ProductSubState.NoAction, ProductSubState.ActionRecommended, ProductSubState.ActionNeeded);
-		Assert.Equal(SCAPI_PRODUCT_STATE.Expired, Module1.State);
-		Assert.Equal(1, Module1.UpToDate);
-		Assert.Equal(WSC_SECURITY_PRODUCT_SUBSTATUS.NoAction, Module1.ScanStatus);
-		Assert.Equal(WSC_SECURITY_PRODUCT_SUBSTATUS.ActionRecommended, Module1.SettingsStatus);
-		Assert.Equal(WSC_SECURITY_PRODUCT_SUBSTATUS.ActionNeeded, Module1.UpdateStatus);
+		Assert.Equal(SCAPI_PRODUCT_STATE.Expired, NativeMethods.State);
+		Assert.Equal(1, NativeMethods.UpToDate);
+		Assert.Equal(WSC_SECURITY_PRODUCT_SUBSTATUS.NoAction, NativeMethods.ScanStatus);
+		Assert.Equal(WSC_SECURITY_PRODUCT_SUBSTATUS.ActionRecommended, NativeMethods.SettingsStatus);
+		Assert.Equal(WSC_SECURITY_PRODUCT_SUBSTATUS.ActionNeeded, NativeMethods.UpdateStatus);
 	}
 
 	[Fact]
@@ -60,8 +60,8 @@ public class ScapiTests
 		amswsc.PrepareUninstall();
 		amswsc.UnregisterRemediation();
 		amswsc.ShutdownProtectedService();
-		Assert.True(Module1.UninstallPrepared);
-		Assert.False(Module1.RemediationRegistered || Module1.ServiceRunning);
+		Assert.True(NativeMethods.UninstallPrepared);
+		Assert.False(NativeMethods.RemediationRegistered || NativeMethods.ServiceRunning);
 		Assert.Equal(1062, Assert.Throws<Win32Exception>(() => amswsc.UpdateStatus(ProductState.On, true)).NativeErrorCode);
 	}
 }

@@ -39,8 +39,8 @@ class Program
 	static void Show(string step)
 	{
 		Console.WriteLine("{0}\n  WSC: AV {1} {2} {3}, AS {4} {5} {6}\n  AMSWSC: running {7}, remediation {8}, uninstall {9}, {10} {11}, {12}/{13}/{14}",
-			step, Module1.AvRegistered, Module1.AvState, Module1.AvUpToDate, Module1.AsRegistered, Module1.AsState, Module1.AsUpToDate,
-			Module1.ServiceRunning, Module1.RemediationRegistered, Module1.UninstallPrepared, Module1.State, Module1.UpToDate,
-			Module1.ScanStatus, Module1.SettingsStatus, Module1.UpdateStatus);
+			step, NativeMethods.AvRegistered, NativeMethods.AvState, NativeMethods.AvUpToDate, NativeMethods.AsRegistered, NativeMethods.AsState, NativeMethods.AsUpToDate,
+			NativeMethods.ServiceRunning, NativeMethods.RemediationRegistered, NativeMethods.UninstallPrepared, NativeMethods.State, NativeMethods.UpToDate,
+			NativeMethods.ScanStatus, NativeMethods.SettingsStatus, NativeMethods.UpdateStatus);
 	}
 }

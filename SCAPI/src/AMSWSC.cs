@@ -16,7 +16,7 @@ public class AMSWSC
  	public void ShutdownProtectedService()
 	{
 		// Unlike Wsc, any nonzero result counts as failure here, including positive success codes.
-		int hResult = Module1.amswscShutdownProtectedService();
+		int hResult = NativeMethods.amswscShutdownProtectedService();
 		if (hResult != 0)
 		{
 			throw new System.ComponentModel.Win32Exception(hResult);
@@ -28,7 +28,7 @@ public class AMSWSC
 	/// </summary>
  	public void UnregisterRemediation()
 	{
-		int hResult = Module1.amswscUnregisterRemediation();
+		int hResult = NativeMethods.amswscUnregisterRemediation();
 		if (hResult != 0)
 		{
 			throw new System.ComponentModel.Win32Exception(hResult);
@@ -43,7 +43,7 @@ public class AMSWSC
 	public void UpdateStatus(SCAPI.ProductState state, bool upToDate)
 	{
 		// The native call takes 1 or 0 instead of a bool.
-		int hResult = Module1.amswscUpdateStatus((SCAPI_PRODUCT_STATE) state, upToDate?1: 0);
+		int hResult = NativeMethods.amswscUpdateStatus((SCAPI_PRODUCT_STATE) state, upToDate?1: 0);
 		if (hResult != 0)
 		{
 			throw new System.ComponentModel.Win32Exception(hResult);
@@ -60,7 +60,7 @@ public class AMSWSC
 	{
 		// Each value is cast numerically, so ProductSubState must match
 		// WSC_SECURITY_PRODUCT_SUBSTATUS.
-		int hResult = Module1.amswscUpdateSubStatus((WSC_SECURITY_PRODUCT_SUBSTATUS) scanStatus, (WSC_SECURITY_PRODUCT_SUBSTATUS) settingsStatus, (WSC_SECURITY_PRODUCT_SUBSTATUS)updateStatus);
+		int hResult = NativeMethods.amswscUpdateSubStatus((WSC_SECURITY_PRODUCT_SUBSTATUS) scanStatus, (WSC_SECURITY_PRODUCT_SUBSTATUS) settingsStatus, (WSC_SECURITY_PRODUCT_SUBSTATUS)updateStatus);
 		if (hResult != 0)
 		{
 			throw new System.ComponentModel.Win32Exception(hResult);
@@ -72,7 +72,7 @@ public class AMSWSC
 	/// </summary>
  	public void PrepareUninstall()
 	{
-		int hResult = Module1.amswscPrepareUninstall();
+		int hResult = NativeMethods.amswscPrepareUninstall();
 		if (hResult != 0)
 		{
 			throw new System.ComponentModel.Win32Exception(hResult);

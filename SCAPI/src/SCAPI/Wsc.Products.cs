@@ -9,10 +9,10 @@ namespace SCAPI
 		unsafe public static WscProductList GetProducts()
 		{
 			WscProductList products = new WscProductList();
-			int count = Module1.getProductCount();
+			int count = NativeMethods.getProductCount();
 			for (int i = 0; i < count; i++)
 			{
-				products.Add(new WscProduct(Module1.getProduct(i)));
+				products.Add(new WscProduct(NativeMethods.getProduct(i)));
 			}
 			return products;
 		}

@@ -57,13 +57,13 @@ namespace SCAPI
 			int hResult;
 
 			// AV is unregistered before AS. If the AV call fails, AS stays registered.
-			hResult = Module1.unRegisterAvProduct();
+			hResult = NativeMethods.unRegisterAvProduct();
 			if (hResult < 0)
 			{
 				throw new System.ComponentModel.Win32Exception(hResult);
 			}
 			
-			hResult = Module1.unRegisterAsProduct();
+			hResult = NativeMethods.unRegisterAsProduct();
 			if (hResult < 0)
 			{
 				throw new System.ComponentModel.Win32Exception(hResult);
@@ -80,7 +80,7 @@ namespace SCAPI
 			int hResult;
 			// The cast is numeric, so ProductState values must match SCAPI_PRODUCT_STATE. Negative
 			// HRESULTs are failures.
-			hResult = Module1.updateAvStatus((SCAPI_PRODUCT_STATE) state, upToDate);
+			hResult = NativeMethods.updateAvStatus((SCAPI_PRODUCT_STATE) state, upToDate);
 			if (hResult < 0)
 			{
 				throw new System.ComponentModel.Win32Exception(hResult);
@@ -89,7 +89,7 @@ namespace SCAPI
 			// Expired is reported first, then followed by Off.
 			if (state == ProductState.Expired)
 			{
-				hResult = Module1.updateAvStatus((SCAPI_PRODUCT_STATE) ProductState.Off, upToDate);
+				hResult = NativeMethods.updateAvStatus((SCAPI_PRODUCT_STATE) ProductState.Off, upToDate);
 			}
 
 			// For states other than Expired this repeats the earlier check.
@@ -99,7 +99,7 @@ namespace SCAPI
 			}
 
 			// The AS update runs only if every AV update succeeded.
-			hResult = Module1.updateAsStatus((SCAPI_PRODUCT_STATE) state, upToDate);
+			hResult = NativeMethods.updateAsStatus((SCAPI_PRODUCT_STATE) state, upToDate);
 			if (hResult < 0)
 			{
 				throw new System.ComponentModel.Win32Exception(hResult);
@@ -107,7 +107,7 @@ namespace SCAPI
 
 			if (state == ProductState.Expired)
 			{
-				hResult = Module1.updateAsStatus((SCAPI_PRODUCT_STATE) ProductState.Off, upToDate);
+				hResult = NativeMethods.updateAsStatus((SCAPI_PRODUCT_STATE) ProductState.Off, upToDate);
 			}
 
 			if (hResult < 0)

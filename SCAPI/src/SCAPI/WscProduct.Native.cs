@@ -19,7 +19,7 @@ namespace SCAPI
 		{
 			if (this.pProduct != null)
 			{
-				Module1.releaseProduct(this.pProduct);
+				NativeMethods.releaseProduct(this.pProduct);
 				this.pProduct = null;
 			}
 		}

@@ -20,7 +20,7 @@ public struct IProduct
 	public IntPtr Name;
 }
 
-public static class Module1
+public static class NativeMethods
 {
 	/// <summary>
 	/// HRESULT_FROM_WIN32(ERROR_NOT_FOUND)
