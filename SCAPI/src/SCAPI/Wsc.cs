@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 
 namespace SCAPI
@@ -32,17 +31,12 @@ namespace SCAPI
 		{
 			// Names are compared case-insensitively through ToLower, so "Foo" matches "FOO". A
 			// null productName or product name throws once the list has an entry.
-			List<WscProduct>.Enumerator enumerator = GetProducts().GetEnumerator();
-			if (enumerator.MoveNext())
+			foreach (WscProduct product in GetProducts())
 			{
-				do
+				if (product.Name.ToLower() == productName.ToLower())
 				{
-					if (enumerator.Current.Name.ToLower() == productName.ToLower())
-					{
-						return true;
-					}
+					return true;
 				}
-				while (enumerator.MoveNext());
 			}
 			
 			// Also returned when no product is registered.

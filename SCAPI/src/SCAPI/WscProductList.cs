@@ -22,14 +22,9 @@ namespace SCAPI
 		/// </summary>
 		private void DisposeAll()
 		{
-			List<WscProduct>.Enumerator enumerator = base.GetEnumerator();
-			if (enumerator.MoveNext())
+			foreach (WscProduct product in this)
 			{
-				do
-				{
-					((IDisposable)enumerator.Current).Dispose();
-				}
-				while (enumerator.MoveNext());
+				product.Dispose();
 			}
 		}
 
